@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public class AdManager : MonoBehaviour
+{
+    public LevelManager levelManager;
+
+    public void ShowInterstitial()
+    {
+        if (Advertisement.IsReady())
+        {
+            Advertisement.Show(new ShowOptions { resultCallback = HandleShowResult });
+        }
+        else
+        {
+            levelManager.AddFinished();
+        }
+    }
+
+    void HandleShowResult(ShowResult result)
+    {
+        Debug.Log("Unity Ads result: " + result);
+        levelManager.AddFinished();
+    }
+}

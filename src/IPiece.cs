@@ -1,0 +1,4 @@
+public interface IPiece
+{
+    void PieceAtGoal();
+}

@@ -1,0 +1,4 @@
+public interface IRequireUserInput
+{
+    IUserInputProxy InputProxy { get; set; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IUserInputProxy
+{
+    Vector2 Acceleration { get; }
+}

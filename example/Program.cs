@@ -63,7 +63,8 @@ public static class Program
                 }
                 break;
             case "hit":
-                Transform body = Balls().First();
+                Transform body = Balls().FirstOrDefault();
+                if (body == null) return Status() + " no ball";
                 bool obstacle = words[1] == "obstacle";
                 body.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = new Vector2(Number(2), 0), gameObject = obstacle ? Scene.obstacle : body.gameObject });
                 string kind = obstacle ? "Hit Obstacle" : "Hit Ball";

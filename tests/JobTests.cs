@@ -71,6 +71,7 @@ public class JobTests
         Assert.False(ball.enabled);
         Scene.Load();
         Assert.Equal(2, Data.lastLevel);
+        Assert.True(Data.levels[1]);
     }
 
     [Fact]

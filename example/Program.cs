@@ -53,14 +53,7 @@ public static class Program
                 Input.PressKey(KeyCode.Escape);
                 break;
             case "goal":
-                // Each active ball comes to rest on the goal and enters its trigger.
-                Transform goal = Scene.levelManager.currentTable.transform.Find("Hole") ?? Scene.levelManager.currentTable.transform.Find("Area");
-                foreach (Collider2D ball in Balls().Select(b => b.GetComponent<Collider2D>()).Where(c => c.enabled))
-                {
-                    ball.transform.position = goal.position;
-                    ball.attachedRigidbody.velocity = Vector2.zero;
-                    goal.SendMessage("OnTriggerEnter2D", ball);
-                }
+                foreach (Collider2D ball in Balls().Select(b => b.GetComponent<Collider2D>()).Where(c => c.enabled)) Enter(ball);
                 break;
             case "hit":
                 Transform body = Balls().FirstOrDefault();
@@ -89,6 +82,16 @@ public static class Program
     {
         Toggle t = toggle.GetComponent<Toggle>();
         if (t.enabled && t.interactable) t.isOn = !t.isOn;
+    }
+
+    public static Transform Goal() => Scene.levelManager.currentTable.transform.Find("Hole") ?? Scene.levelManager.currentTable.transform.Find("Area");
+
+    // The ball comes to rest on the current table's goal and enters (or leaves) its trigger.
+    public static void Enter(Collider2D ball, string message = "OnTriggerEnter2D")
+    {
+        ball.transform.position = Goal().position;
+        ball.attachedRigidbody.velocity = Vector2.zero;
+        Goal().SendMessage(message, ball);
     }
 
     // The BallRigidBody of each active ball.

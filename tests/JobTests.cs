@@ -23,16 +23,7 @@ public class JobTests
 
     static DataManager.Data Data => Scene.gameController.dataManager.data;
     static string Do(params string[] lines) => lines.Select(Program.Do).ToArray().Last();
-    static Transform Goal() => Scene.levelManager.currentTable.transform.Find("Hole") ?? Scene.levelManager.currentTable.transform.Find("Area");
-
-    // Ball i comes to rest on the goal and enters (or leaves) its trigger.
-    static void Enter(int i, string message = "OnTriggerEnter2D")
-    {
-        Transform body = Program.Balls()[i];
-        body.position = Goal().position;
-        body.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        Goal().SendMessage(message, body.GetComponent<Collider2D>());
-    }
+    static void Enter(int i, string message = "OnTriggerEnter2D") => Program.Enter(Program.Balls()[i].GetComponent<Collider2D>(), message);
 
     static void UnlockAll() => Enumerable.Range(0, 6).ToList().ForEach(i => Data.levels[i] = true);
 
@@ -64,9 +55,9 @@ public class JobTests
     {
         Do("wait 3");
         Collider2D ball = Program.Balls()[0].GetComponent<Collider2D>();
-        Goal().SendMessage("OnTriggerEnter2D", ball);
+        Program.Goal().SendMessage("OnTriggerEnter2D", ball);
         Assert.Contains("level=1 ", Do("wait 1"));
-        Goal().SendMessage("OnTriggerExit2D", ball);
+        Program.Goal().SendMessage("OnTriggerExit2D", ball);
         Assert.Contains("level=2 unlocked=1,2", Do("goal", "wait 1"));
         Assert.False(ball.enabled);
         Scene.Load();

@@ -209,11 +209,11 @@ public class DataManager : MonoBehaviour
         //Unformatting and reading the .dat file
         BinaryFormatter bFormatter = new BinaryFormatter();
         bFormatter.Binder = new SaveDataBinder();
-        FileStream fileStream = File.Open(Application.persistentDataPath + path, FileMode.Open);
-
-        //overwrite the data variable with the file data
-        data = (Data)bFormatter.Deserialize(fileStream);
-        fileStream.Close();
+        using (FileStream fileStream = File.Open(Application.persistentDataPath + path, FileMode.Open))
+        {
+            //overwrite the data variable with the file data
+            data = (Data)bFormatter.Deserialize(fileStream);
+        }
 
     }
 
@@ -223,7 +223,15 @@ public class DataManager : MonoBehaviour
 
         if (File.Exists(Application.persistentDataPath + path))
         {
-            Load();
+            try
+            {
+                Load();
+            }
+            catch (SerializationException)
+            {
+                //a damaged save file starts the game afresh
+                data = new Data();
+            }
         }
         else
         {

@@ -12,7 +12,6 @@ public class Hole : MonoBehaviour, IGoal
     int balls, ballsInside;
     Dictionary<Collider2D, IEnumerator> ballRoutines;
 
-    float timer;
     AudioSource enteringSound;
 
     public delegate void LevelEnd();
@@ -81,7 +80,7 @@ public class Hole : MonoBehaviour, IGoal
         Transform t = rig2d.transform;
         Vector2 startPos = rig2d.position;
 
-        timer = 0;
+        float timer = 0;
         enteringSound.Play();
         ballsInside++;
         while ((Vector2)t.position != (Vector2)transform.position)

@@ -141,8 +141,9 @@ public class LevelManager : MonoBehaviour {
     public void Save()
     {
         // Table objects are named "TableLevel_n". Positions are saved only when the shown table
-        // matches lastLevel or the power is on.
-        if (currentTable.name.Split('_')[1] == dataManagerScript.data.lastLevel.ToString() || isPowerOn())
+        // matches lastLevel; else the balls are another level's and none are kept.
+        dataManagerScript.data.positionOfBalls.Clear();
+        if (currentTable.name.Split('_')[1] == dataManagerScript.data.lastLevel.ToString())
         {
             SavePositionOfBalls();
         }
@@ -364,6 +365,7 @@ public class LevelManager : MonoBehaviour {
         justStarted = false;
         if (resetBallPostions)
         {
+            resetBallPostions = false;
             StartCoroutine(ResetBallPositions());
         }
         if (table.childCount != 0)

@@ -138,11 +138,26 @@ public class JobTests
         Assert.Equal(2f, Program.Balls()[0].localPosition.y);
         Assert.Empty(Data.positionOfBalls);
 
-        using (FileStream file = File.Create(Application.persistentDataPath + "/Data.dat"))
+        // Left while a level with fewer balls waits for its table: no ball of the old table is saved.
+        Do("goal", "wait 4", "background", "foreground", "click 1", "background");
+        Scene.Load();
+        Assert.Contains("level=1 unlocked=1,2 door=Door_open power=on paused=False board=shown balls=1/1", Do("wait 3"));
+        Assert.Empty(Data.positionOfBalls);
+
+        string path = Application.persistentDataPath + "/Data.dat";
+        byte[] saved = File.ReadAllBytes(path);
+        using (FileStream file = File.Create(path))
         {
             new BinaryFormatter().Serialize(file, new Version(1, 0));
         }
         Assert.Throws<SerializationException>(() => Scene.gameController.dataManager.Load());
+
+        // A save cut short starts the game afresh, and the next save replaces it.
+        File.WriteAllBytes(path, saved[..(saved.Length / 2)]);
+        Scene.Load();
+        Assert.Contains("level=1 unlocked=1 door=Door_open", Do("wait 3", "background"));
+        Scene.Load();
+        Assert.Equal(1, Data.lastLevel);
     }
 
     [Fact]

@@ -19,10 +19,10 @@ public class LevelManager : MonoBehaviour {
     private GameObject[] balls;
 
     private DataManager dataManagerScript;
-    private bool resetBallPostions;
+    private bool resetBallPositions;
     private bool justStarted = true;
     private bool interstitialFinished;
-    private PauseApplication pauseApplicatoinScript;
+    private PauseApplication pauseApplicationScript;
 
     public AnimationsManager animationsManager;
     private bool firstLevelAd;
@@ -35,7 +35,7 @@ public class LevelManager : MonoBehaviour {
         ballForInstantiate = Resources.Load("Ball") as GameObject;
 
         guiDoors = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("Holder").FindChild("Center").GetComponent<Animator>();
-        pauseApplicatoinScript = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("Holder").FindChild("RightControls").FindChild("Pause").FindChild("Toggle").GetComponent<PauseApplication>();
+        pauseApplicationScript = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("Holder").FindChild("RightControls").FindChild("Pause").FindChild("Toggle").GetComponent<PauseApplication>();
         
         table = GameObject.Find("Board").transform.FindChild("Table").transform;
         
@@ -44,7 +44,7 @@ public class LevelManager : MonoBehaviour {
         if (dataManagerScript.data.lastLevel != -1)
         {
             dataManagerScript.data.levels[dataManagerScript.data.lastLevel - 1] = true;
-            resetBallPostions = dataManagerScript.data.resetBalls;
+            resetBallPositions = dataManagerScript.data.resetBalls;
 
             // LoadLevel must run first: InstantiateBalls reads lastLevel for the ball count, and
             // LoadTableAndBalls needs the balls array filled.
@@ -56,7 +56,7 @@ public class LevelManager : MonoBehaviour {
         {
             // On a fresh start the balls are built and placed from the start markers when the
             // level is first started.
-            resetBallPostions = true;
+            resetBallPositions = true;
             LoadLevel(1);
         }
 
@@ -74,7 +74,7 @@ public class LevelManager : MonoBehaviour {
         dataManagerScript.data.levels[dataManagerScript.data.lastLevel - 1] = true;
         dataManagerScript.data.resetBalls = true;
         ResetPositions();
-        resetBallPostions = true;
+        resetBallPositions = true;
         // After the last level play wraps back to level 1.
         if (dataManagerScript.data.lastLevel == GlobalVariables.numOfLevels)
         {
@@ -107,7 +107,7 @@ public class LevelManager : MonoBehaviour {
     }
     public void ResetPositions()
     {
-        resetBallPostions = true;
+        resetBallPositions = true;
         // Clearing every flag makes all balls active again when they are next instantiated.
         for (int i = 0; i < dataManagerScript.data.disabledBalls.Length; i++)
         {
@@ -294,7 +294,7 @@ public class LevelManager : MonoBehaviour {
     #region buttons click
     /// <summary>
     /// Only records and unlocks the level, refreshes the buttons and closes the door. The table is
-    /// swapped in StartLevelNowCorutine.
+    /// swapped in StartLevelNowCoroutine.
     /// </summary>
     public void LoadLevel(int numberOfLevel)
     {
@@ -307,10 +307,10 @@ public class LevelManager : MonoBehaviour {
     {
         if (guiDoors.GetBool("Power"))
         {
-            StartCoroutine(StartLevelNowCorutine());
+            StartCoroutine(StartLevelNowCoroutine());
         }
     }
-    private void ShowInterstitailOrVideo()
+    private void ShowInterstitialOrVideo()
     {
         // On the interstitial path the flag stays false until AddFinished is called.
         interstitialFinished = false;
@@ -339,33 +339,33 @@ public class LevelManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// If nothing calls this when the ad closes, StartLevelNowCorutine waits forever.
+    /// If nothing calls this when the ad closes, StartLevelNowCoroutine waits forever.
     /// </summary>
     public void AddFinished()
     {
         interstitialFinished = true;
     }
-    IEnumerator StartLevelNowCorutine()
+    IEnumerator StartLevelNowCoroutine()
     {
         // No ad is shown on the first start after launch.
         if (!justStarted)
         {
             yield return new WaitForSeconds(0.1f);
-            pauseApplicatoinScript.Pause();
-            ShowInterstitailOrVideo();
+            pauseApplicationScript.Pause();
+            ShowInterstitialOrVideo();
             while(!interstitialFinished)
             {
                 yield return new WaitForEndOfFrame();
             }
-            pauseApplicatoinScript.Pause();
+            pauseApplicationScript.Pause();
 
             
 
         }
         justStarted = false;
-        if (resetBallPostions)
+        if (resetBallPositions)
         {
-            resetBallPostions = false;
+            resetBallPositions = false;
             StartCoroutine(ResetBallPositions());
         }
         if (table.childCount != 0)

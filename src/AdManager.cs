@@ -13,13 +13,13 @@ public class AdManager : MonoBehaviour
         }
         else
         {
-            levelManager.AddFinished();
+            levelManager.AdFinished();
         }
     }
 
     void HandleShowResult(ShowResult result)
     {
         Debug.Log("Unity Ads result: " + result);
-        levelManager.AddFinished();
+        levelManager.AdFinished();
     }
 }

@@ -9,7 +9,7 @@ public class Area : MonoBehaviour, IGoal
     void OnEnable()
     {
         ballsInside = 0;
-        balls = GameController.gameController.dataManager.levelManagerScript.SetNumberOfBalls();
+        balls = GameController.gameController.dataManager.levelManagerScript.GetNumberOfBalls();
     }
 
     void OnTriggerEnter2D(Collider2D other)

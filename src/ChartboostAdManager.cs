@@ -22,7 +22,7 @@ public class ChartboostAdManager : MonoBehaviour
         {
             // chartboost call to cache 
             Chartboost.cacheInterstitial(CBLocation.Default);
-            levelManager.AddFinished();
+            levelManager.AdFinished();
         }
     }
 
@@ -87,14 +87,14 @@ public class ChartboostAdManager : MonoBehaviour
     {
         Debug.Log("didCloseInterstitial: " + location);
 
-        levelManager.AddFinished();
+        levelManager.AdFinished();
     }
 
     void didDismissInterstitial(CBLocation location)
     {
         Debug.Log("didDismissInterstitial: " + location);
 
-        levelManager.AddFinished();
+        levelManager.AdFinished();
     }
 
     void didFailToLoadInterstitial(CBLocation location, CBImpressionError error)

@@ -25,7 +25,7 @@ public class Hole : MonoBehaviour, IGoal
     {
         ballsInside = 0;
         enteringSound = GetComponent<AudioSource>();
-        balls = GameController.gameController.dataManager.levelManagerScript.SetNumberOfBalls();
+        balls = GameController.gameController.dataManager.levelManagerScript.GetNumberOfBalls();
         ballRoutines = new Dictionary<Collider2D, IEnumerator>();
     }
 

@@ -162,7 +162,7 @@ public class LevelManager : MonoBehaviour {
     private void InstantiateBalls()
     {
         // disabledBalls needs at least as many entries as this count.
-        balls = new GameObject[SetNumberOfBalls()];
+        balls = new GameObject[GetNumberOfBalls()];
         for (int i = 0; i < balls.Length; i++)
         {
             GameObject tmpBall = Instantiate(ballForInstantiate);
@@ -177,7 +177,7 @@ public class LevelManager : MonoBehaviour {
     /// <summary>
     /// Level 1 uses one ball and level 2 uses two. Every other level uses numOfBalls.
     /// </summary>
-    public int SetNumberOfBalls()
+    public int GetNumberOfBalls()
     {
         if (dataManagerScript.data.lastLevel == 1)
         {
@@ -312,7 +312,7 @@ public class LevelManager : MonoBehaviour {
     }
     private void ShowInterstitialOrVideo()
     {
-        // On the interstitial path the flag stays false until AddFinished is called.
+        // On the interstitial path the flag stays false until AdFinished is called.
         interstitialFinished = false;
         if (guiDoors.GetBool("Power"))
         {
@@ -341,7 +341,7 @@ public class LevelManager : MonoBehaviour {
     /// <summary>
     /// If nothing calls this when the ad closes, StartLevelNowCoroutine waits forever.
     /// </summary>
-    public void AddFinished()
+    public void AdFinished()
     {
         interstitialFinished = true;
     }

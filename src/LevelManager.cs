@@ -98,11 +98,11 @@ public class LevelManager : MonoBehaviour {
         {
             // Button names must look like "Name_3" with a 1-based level number, so "Name_3" maps
             // to index 2. A name without "_" or a number throws.
-            int tmpInt = int.Parse(btn.name.Split('_')[1]) - 1;
-            bool tmpbool = dataManagerScript.data.levels[tmpInt];
+            int levelIndex = int.Parse(btn.name.Split('_')[1]) - 1;
+            bool unlocked = dataManagerScript.data.levels[levelIndex];
             // Buttons of locked levels can neither toggle nor fire triggers.
-            btn.GetComponent<UnityEngine.UI.Toggle>().enabled = tmpbool;
-            btn.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = tmpbool;
+            btn.GetComponent<UnityEngine.UI.Toggle>().enabled = unlocked;
+            btn.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = unlocked;
         }
     }
     public void ResetPositions()
@@ -165,11 +165,11 @@ public class LevelManager : MonoBehaviour {
         balls = new GameObject[GetNumberOfBalls()];
         for (int i = 0; i < balls.Length; i++)
         {
-            GameObject tmpBall = Instantiate(ballForInstantiate);
-            tmpBall.name = "Ball_" + i;
-            tmpBall.transform.SetParent(ballsHolder);
-            tmpBall.transform.localPosition = Vector3.zero;
-            balls[i] = tmpBall;
+            GameObject ball = Instantiate(ballForInstantiate);
+            ball.name = "Ball_" + i;
+            ball.transform.SetParent(ballsHolder);
+            ball.transform.localPosition = Vector3.zero;
+            balls[i] = ball;
             // A ball flagged as disabled stays inactive when rebuilt.
             balls[i].gameObject.SetActive(!dataManagerScript.data.disabledBalls[i]);
         }
@@ -227,13 +227,13 @@ public class LevelManager : MonoBehaviour {
         {
             // Ball i uses marker i % 4, so ball 5 uses marker 1 and at least four markers are
             // needed. On level 2 the second ball uses marker 3 instead.
-            Vector3 tmpPos = startPositions[i % 4].transform.TransformPoint(Vector3.zero);
+            Vector3 startPosition = startPositions[i % 4].transform.TransformPoint(Vector3.zero);
             if (dataManagerScript.data.lastLevel == 2 && i == 1)
             {
-                tmpPos = startPositions[3].transform.TransformPoint(Vector3.zero);
+                startPosition = startPositions[3].transform.TransformPoint(Vector3.zero);
             }
-            tmpPos.z = 0;
-            balls[i].transform.FindChild("BallRigidBody").position = tmpPos;
+            startPosition.z = 0;
+            balls[i].transform.FindChild("BallRigidBody").position = startPosition;
         }
         foreach (RectTransform ballStart in startPositions)
         {
@@ -433,10 +433,9 @@ public class LevelManager : MonoBehaviour {
     }
     public void LevelButtonClick(int level)
     {
-        AnimatorStateInfo tmpInfo = guiDoors.GetCurrentAnimatorStateInfo(0);
         // A level change is taken only while the door is not closed. Otherwise the toggles are
         // reset to the current level.
-        if (!tmpInfo.IsName("Base Layer.Door_closed"))
+        if (!guiDoors.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Door_closed"))
         {
             dataManagerScript.data.resetBalls = true;
             ResetPositions();

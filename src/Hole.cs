@@ -75,7 +75,7 @@ public class Hole : MonoBehaviour, IGoal
             (rig2d.position.y - transform.position.y) * (rig2d.position.y - transform.position.y) <= positionError * positionError;
         }
 
-        (rig2d.transform.parent.GetComponent<IPiece>()).PieceAtGoal();
+        rig2d.transform.parent.GetComponent<IPiece>().PieceAtGoal();
 
         Transform t = rig2d.transform;
         Vector2 startPos = rig2d.position;

@@ -31,13 +31,13 @@ public class LevelManager : MonoBehaviour {
     {
         dataManagerScript = GameObject.Find("GameController").GetComponent<DataManager>();
         
-        ballsHolder = GameObject.Find("Board").transform.FindChild("BallsHolder").transform;
+        ballsHolder = GameObject.Find("Board").transform.FindChild("BallsHolder");
         ballForInstantiate = Resources.Load("Ball") as GameObject;
 
         guiDoors = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("Holder").FindChild("Center").GetComponent<Animator>();
         pauseApplicationScript = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("Holder").FindChild("RightControls").FindChild("Pause").FindChild("Toggle").GetComponent<PauseApplication>();
         
-        table = GameObject.Find("Board").transform.FindChild("Table").transform;
+        table = GameObject.Find("Board").transform.FindChild("Table");
         
         // A lastLevel of -1 means no level is saved. Otherwise levels are 1-based and stored at
         // index lastLevel - 1.
@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour {
             ball.transform.localPosition = Vector3.zero;
             balls[i] = ball;
             // A ball flagged as disabled stays inactive when rebuilt.
-            balls[i].gameObject.SetActive(!dataManagerScript.data.disabledBalls[i]);
+            balls[i].SetActive(!dataManagerScript.data.disabledBalls[i]);
         }
     }
     /// <summary>
@@ -227,10 +227,10 @@ public class LevelManager : MonoBehaviour {
         {
             // Ball i uses marker i % 4, so ball 5 uses marker 1 and at least four markers are
             // needed. On level 2 the second ball uses marker 3 instead.
-            Vector3 startPosition = startPositions[i % 4].transform.TransformPoint(Vector3.zero);
+            Vector3 startPosition = startPositions[i % 4].TransformPoint(Vector3.zero);
             if (dataManagerScript.data.lastLevel == 2 && i == 1)
             {
-                startPosition = startPositions[3].transform.TransformPoint(Vector3.zero);
+                startPosition = startPositions[3].TransformPoint(Vector3.zero);
             }
             startPosition.z = 0;
             balls[i].transform.FindChild("BallRigidBody").position = startPosition;
@@ -370,21 +370,21 @@ public class LevelManager : MonoBehaviour {
         }
         if (table.childCount != 0)
         {
-            foreach (Transform child in table.transform)
+            foreach (Transform child in table)
             {
                 if (child.gameObject.activeSelf)
                 {
-                    if (child.transform.FindChild("Hole") != null)
+                    if (child.FindChild("Hole") != null)
                     {
                         // Handlers come off every active table before it is hidden, so an old goal
                         // cannot end the new level.
-                        child.transform.FindChild("Hole").GetComponent<Hole>().levelEnd -= FinishLevel;
-                        child.transform.FindChild("Hole").GetComponent<Hole>().SetNumOfBallsInside(0);
+                        child.FindChild("Hole").GetComponent<Hole>().levelEnd -= FinishLevel;
+                        child.FindChild("Hole").GetComponent<Hole>().SetNumOfBallsInside(0);
                     }
-                    if (child.transform.FindChild("Area") != null)
+                    if (child.FindChild("Area") != null)
                     {
-                        child.transform.FindChild("Area").GetComponent<Area>().levelEnd -= FinishLevel;
-                        child.transform.FindChild("Area").GetComponent<Area>().SetNumOfBallsInside(0);
+                        child.FindChild("Area").GetComponent<Area>().levelEnd -= FinishLevel;
+                        child.FindChild("Area").GetComponent<Area>().SetNumOfBallsInside(0);
                     }
                 }
                 child.gameObject.SetActive(false);

@@ -8,13 +8,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs, played through the example's scene and commands; each test starts a fresh scene and save folder.
-public class JobTests
+// The game, played through the example's scene and commands; each test starts a fresh scene and save folder.
+public class GameTests
 {
     static int quits;
-    static JobTests() { Application.quitting += () => quits++; }
+    static GameTests() { Application.quitting += () => quits++; }
 
-    public JobTests()
+    public GameTests()
     {
         quits = 0;
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;

@@ -142,10 +142,13 @@ public class LevelManager : MonoBehaviour {
     {
         // Table objects are named "TableLevel_n". Positions are saved only when the shown table
         // matches lastLevel; else the balls are another level's and none are kept.
-        dataManagerScript.data.positionOfBalls.Clear();
         if (currentTable.name.Split('_')[1] == dataManagerScript.data.lastLevel.ToString())
         {
             SavePositionOfBalls();
+        }
+        else
+        {
+            dataManagerScript.data.positionOfBalls.Clear();
         }
     }
     #endregion
